@@ -3,7 +3,6 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using BepInEx;
-using BepInEx.Configuration;
 using System.Collections;
 using System.Collections.Generic;
 using Landfall.TABS;
