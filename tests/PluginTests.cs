@@ -48,7 +48,7 @@ namespace Tests
 		{
 			Assert.False(boot.managerBeforeServices);
 			GameObject manager = Engine.objects.Single(o => o.name == "HollowWeiner");
-			Assert.Equal(HideFlags.HideAndDontSave, manager.hideFlags);
+			Assert.Equal((HideFlags.HideAndDontSave, true), (manager.hideFlags, manager.keptOnLoad));
 			Assert.NotNull(manager.GetComponent<ModContentManager>());
 		}
 
