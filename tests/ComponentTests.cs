@@ -28,6 +28,13 @@ namespace Tests
 			child.transform.SetParent(parent, true);
 			return child;
 		}
+		public static UnitEffectWithEvent EffectWithEvent(Action onPing)
+		{
+			UnitEffectWithEvent effect = new GameObject("Effect").AddComponent<UnitEffectWithEvent>();
+			effect.pingEvent = new UnityEvent();
+			effect.pingEvent.AddListener(onPing);
+			return effect;
+		}
 		public static GameObject HeldWeapon(string name, Transform parent = null)
 		{
 			GameObject weapon = Child(name, parent);
@@ -82,9 +89,7 @@ namespace Tests
 		public void MeleeEffectReachesLightFoesOnceThenPings()
 		{
 			int pings = 0;
-			UnitEffectWithEvent prefab = new GameObject("Effect").AddComponent<UnitEffectWithEvent>();
-			prefab.pingEvent = new UnityEvent();
-			prefab.pingEvent.AddListener(() => pings++);
+			UnitEffectWithEvent prefab = Parts.EffectWithEvent(() => pings++);
 			Unit attacker = Parts.MakeUnit(new UnitBlueprint());
 			MeleeEffectForWeight melee = Parts.Child("Club", attacker.transform).AddComponent<MeleeEffectForWeight>();
 			melee.EffectPrefab = prefab;
@@ -214,9 +219,7 @@ namespace Tests
 		public void UnitEffectWithEventRaisesPingOnEffectAndPing()
 		{
 			int raised = 0;
-			UnitEffectWithEvent effect = new GameObject("Event").AddComponent<UnitEffectWithEvent>();
-			effect.pingEvent = new UnityEvent();
-			effect.pingEvent.AddListener(() => raised++);
+			UnitEffectWithEvent effect = Parts.EffectWithEvent(() => raised++);
 			effect.DoEffect();
 			effect.Ping();
 			Assert.Equal(2, raised);
