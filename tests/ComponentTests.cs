@@ -102,6 +102,7 @@ namespace Tests
 			melee.DoEffect(light.transform, new Collision());
 			melee.DoEffect(heavy.transform, new Collision());
 			melee.DoEffect(mate.transform, new Collision());
+			melee.DoEffect(new GameObject("Ground").transform, new Collision());
 			Assert.Equal(2, pings);
 			Assert.Single(light.GetComponentsInChildren<UnitEffectWithEvent>());
 			Assert.Empty(heavy.GetComponentsInChildren<UnitEffectWithEvent>());

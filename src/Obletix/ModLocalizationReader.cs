@@ -9,8 +9,8 @@ using SolraDex;
 namespace Obletix
 {
     /// <summary>
-    /// Adds the nine languages' texts to the game's text table on Start. Running Start twice hits
-    /// duplicate keys.
+    /// Adds the nine languages' texts to the game's text table on Start. A key already in the table
+    /// takes the mod's text, so running Start twice is harmless.
     /// </summary>
     public class ModLocalizationReader : MonoBehaviour
     {
@@ -32,46 +32,45 @@ namespace Obletix
 			// Reads the private static table through reflection. This is outside the try, so if
 			// the field is not found the cast of null passes and the first indexing throws.
 			Dictionary<Localizer.Language, Dictionary<string, string>> m_localization = (Dictionary<Localizer.Language, Dictionary<string, string>>)typeof(Localizer).GetField("m_localization", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-			// Add throws on a duplicate key, a missing language, or an m_value shorter than m_key.
-			// The empty catch then silently skips every later entry and language. For example, a
-			// duplicate Russian key leaves Chinese through Portuguese unadded.
+			// A missing language or an m_value shorter than m_key throws, and the empty catch then
+			// silently skips every later entry and language.
 			try
 			{
 				for (int i = 0; i < m_english.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.eng].Add(m_english.m_key[i], m_english.m_value[i]);
+					m_localization[Localizer.Language.eng][m_english.m_key[i]] = m_english.m_value[i];
 				}
 				for (int i = 0; i < m_russian.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.rus].Add(m_russian.m_key[i], m_russian.m_value[i]);
+					m_localization[Localizer.Language.rus][m_russian.m_key[i]] = m_russian.m_value[i];
 				}
 				for (int i = 0; i < m_chinese.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.chs].Add(m_chinese.m_key[i], m_chinese.m_value[i]);
+					m_localization[Localizer.Language.chs][m_chinese.m_key[i]] = m_chinese.m_value[i];
 				}
 				for (int i = 0; i < m_deutsch.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.deu].Add(m_deutsch.m_key[i], m_deutsch.m_value[i]);
+					m_localization[Localizer.Language.deu][m_deutsch.m_key[i]] = m_deutsch.m_value[i];
 				}
 				for (int i = 0; i < m_french.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.fra].Add(m_french.m_key[i], m_french.m_value[i]);
+					m_localization[Localizer.Language.fra][m_french.m_key[i]] = m_french.m_value[i];
 				}
 				for (int i = 0; i < m_japanese.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.jp].Add(m_japanese.m_key[i], m_japanese.m_value[i]);
+					m_localization[Localizer.Language.jp][m_japanese.m_key[i]] = m_japanese.m_value[i];
 				}
 				for (int i = 0; i < m_spanish.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.esp].Add(m_spanish.m_key[i], m_spanish.m_value[i]);
+					m_localization[Localizer.Language.esp][m_spanish.m_key[i]] = m_spanish.m_value[i];
 				}
 				for (int i = 0; i < m_italian.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.ita].Add(m_italian.m_key[i], m_italian.m_value[i]);
+					m_localization[Localizer.Language.ita][m_italian.m_key[i]] = m_italian.m_value[i];
 				}
 				for (int i = 0; i < m_portuguese.m_key.Count; i++)
 				{
-					m_localization[Localizer.Language.ptb].Add(m_portuguese.m_key[i], m_portuguese.m_value[i]);
+					m_localization[Localizer.Language.ptb][m_portuguese.m_key[i]] = m_portuguese.m_value[i];
 				}
 			}
 			catch

@@ -141,7 +141,7 @@ namespace SolraDex
 
 			// Only targets with a mass multiplier of targetMass or less are affected; for example
 			// 18 matches the default and 18.5 does not.
-			if (target.unitBlueprint.massMultiplier <= targetMass)
+			if (target && target.unitBlueprint.massMultiplier <= targetMass)
 			{
 				if (ignoreTeamMates && self && target && self.Team == target.Team)
 				{
