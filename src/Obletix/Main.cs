@@ -118,9 +118,9 @@ namespace Obletix
 
 				// The contains check skips units already in the list, so a second run does not
 				// register the same blueprint twice.
-				if ((!game.UnitList.Contains(unit)))
+				if (!game.UnitList.Contains(unit))
 				{
-					// AddItem is a LINQ extension that returns a new sequence, so its result is
+					// AddItem is a Harmony extension that returns a new sequence, so its result is
 					// discarded and UnitList itself is unchanged; AddUnitWithID is what registers
 					// the unit.
 					game.UnitList.AddItem(unit);
@@ -142,34 +142,34 @@ namespace Obletix
 				hotbarFactions.Add(faction);
 				typeof(LandfallUnitDatabase).GetField("DefaultHotbarFactions", flags).SetValue(game, hotbarFactions);
 			}
-			foreach (GameObject gameObject2 in modContent.m_unitBases)
+			foreach (GameObject unitBase in modContent.m_unitBases)
 			{
 				List<GameObject> unitBases = (List<GameObject>)typeof(LandfallUnitDatabase).GetField("UnitBases", flags).GetValue(game);
-				unitBases.Add(gameObject2);
+				unitBases.Add(unitBase);
 				typeof(LandfallUnitDatabase).GetField("UnitBases", flags).SetValue(game, unitBases);
 			}
-			foreach (GameObject gameObject3 in modContent.m_weapons)
+			foreach (GameObject weapon in modContent.m_weapons)
 			{
 				List<GameObject> weapons = (List<GameObject>)typeof(LandfallUnitDatabase).GetField("Weapons", flags).GetValue(game);
-				weapons.Add(gameObject3);
+				weapons.Add(weapon);
 				typeof(LandfallUnitDatabase).GetField("Weapons", flags).SetValue(game, weapons);
 			}
-			foreach (GameObject gameObject4 in modContent.m_projectiles)
+			foreach (GameObject projectile in modContent.m_projectiles)
 			{
 				List<GameObject> projectiles = (List<GameObject>)typeof(LandfallUnitDatabase).GetField("Projectiles", flags).GetValue(game);
-				projectiles.Add(gameObject4);
+				projectiles.Add(projectile);
 				typeof(LandfallUnitDatabase).GetField("Projectiles", flags).SetValue(game, projectiles);
 			}
-			foreach (GameObject gameObject5 in modContent.m_combatMoves)
+			foreach (GameObject combatMove in modContent.m_combatMoves)
 			{
 				List<GameObject> combatMoves = (List<GameObject>)typeof(LandfallUnitDatabase).GetField("CombatMoves", flags).GetValue(game);
-				combatMoves.Add(gameObject5);
+				combatMoves.Add(combatMove);
 				typeof(LandfallUnitDatabase).GetField("CombatMoves", flags).SetValue(game, combatMoves);
 			}
-			foreach (GameObject go in modContent.m_props)
+			foreach (GameObject prop in modContent.m_props)
 			{
 				List<GameObject> props = (List<GameObject>)typeof(LandfallUnitDatabase).GetField("CharacterProps", flags).GetValue(game);
-				props.Add(go);
+				props.Add(prop);
 				typeof(LandfallUnitDatabase).GetField("CharacterProps", flags).SetValue(game, props);
 			}
 			foreach (VoiceBundle voiceBundle in modContent.m_voiceBundles)
