@@ -13,7 +13,7 @@ namespace SolraDex
 		private DataHandler data;
 		private ParticleSystem particle;
 		public float removedStand = 5f;
-		bool mimir = true;
+		bool knockedOut = true;
 		public float knockedFor = 5f;
 		public bool affectWings = true;
 		GooglyEye[] eyes;
@@ -25,7 +25,7 @@ namespace SolraDex
 		/// </summary>
 		public override void DoEffect()
         {
-			if (!mimir) { mimir = true; }
+			if (!knockedOut) { knockedOut = true; }
 			if (!m_Initialized)
             {
 				m_Initialized = true;
@@ -73,14 +73,14 @@ namespace SolraDex
 		/// </summary>
 		private void Update()
         {
-			if (mimir)
+			if (knockedOut)
             {
 				for (int i = 0; i < eyes.Length; i++)
 					if (eyes[i].currentEyeState != GooglyEye.EyeState.Dizzy)
 						eyes[i].SetState(GooglyEye.EyeState.Dizzy);
 
 				if (unit.data.weaponHandler != null)
-					unit.data.weaponHandler.StopAttacksFor((1f + Time.deltaTime));
+					unit.data.weaponHandler.StopAttacksFor(1f + Time.deltaTime);
             }
 			// When health reaches zero the effect object is destroyed at the end of the frame,
 			// which ends its coroutines along with it.
@@ -116,9 +116,9 @@ namespace SolraDex
 				for (int i = 0; i < wings.Length; i++)
 					if (!wings[i].useWings) { wings[i].EnableFlight(); }
 			}
-			if (mimir)
+			if (knockedOut)
             {
-				mimir = false;
+				knockedOut = false;
 				for (int i = 0; i < eyes.Length; i++)
 					if (eyes[i].currentEyeState != GooglyEye.EyeState.Normal)
 						eyes[i].SetState(GooglyEye.EyeState.Normal);
@@ -149,14 +149,12 @@ namespace SolraDex
 				}
 				// Looks for an existing effect of the prefab's exact type on the target, so a
 				// second hit pings that effect instead of adding another.
-				Type typeFromHandle = EffectPrefab.GetType();
-
-				UnitEffectBase effectBase = (UnitEffectBase)hitTransform.root.GetComponentInChildren(typeFromHandle);
+				UnitEffectBase effectBase = (UnitEffectBase)hitTransform.root.GetComponentInChildren(EffectPrefab.GetType());
 					if (effectBase == null)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(EffectPrefab.gameObject, hitTransform.root);
-						gameObject.transform.position = hitTransform.root.position;
-					gameObject.GetComponent<UnitEffectBase>().DoEffect();
+						GameObject effectObject = UnityEngine.Object.Instantiate<GameObject>(EffectPrefab.gameObject, hitTransform.root);
+						effectObject.transform.position = hitTransform.root.position;
+					effectObject.GetComponent<UnitEffectBase>().DoEffect();
 					}
                 else
                 {
