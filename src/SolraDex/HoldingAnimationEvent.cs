@@ -21,7 +21,7 @@ namespace SolraDex {
 			holdable = GetComponent<Holdable>();
 			// Keeps the starting data so AnimateOut can put it back.
 			defaultHoldingData = holdable.holdableData;
-			// inherit from original calues if needed
+			// inherit from original values if needed
 			if (!animateRotation) {
 				newHoldingData.forwardRotation = holdable.holdableData.forwardRotation;
 				newHoldingData.upRotation = holdable.holdableData.upRotation;

@@ -47,10 +47,10 @@ namespace SolraDex
 			if (this.unit.holdingHandler.leftHandActivity == HoldingHandler.HandActivity.None && this.m_isDualWield)
 			{
 				// Any joint on this weapon is removed before the left weapon is attached.
-				ConfigurableJoint component = this.self.GetComponent<ConfigurableJoint>();
-				if (component)
+				ConfigurableJoint joint = this.self.GetComponent<ConfigurableJoint>();
+				if (joint)
 				{
-					UnityEngine.Object.Destroy(component);
+					UnityEngine.Object.Destroy(joint);
 				}
 				this.unit.unitBlueprint.SetWeapon(this.unit, this.unit.Team, this.leftWeapon.gameObject, new PropItemData(), HoldingHandler.HandType.LeftHand, this.unit.data.mainRig.rotation, new List<GameObject>(), false);
 				this.unit.holdingHandler.leftHandActivity = HoldingHandler.HandActivity.Holding;
