@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -143,7 +142,7 @@ namespace SolraDex
 			// 18 matches the default and 18.5 does not.
 			if (target && target.unitBlueprint.massMultiplier <= targetMass)
 			{
-				if (ignoreTeamMates && self && target && self.Team == target.Team)
+				if (ignoreTeamMates && self && self.Team == target.Team)
 				{
 					return;
 				}
